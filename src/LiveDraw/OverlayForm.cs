@@ -60,7 +60,7 @@ namespace LiveDraw
         private const int KEY_SNAP = 0x7B;     // F12 调试导出
         private const int WM_HOTKEY = 0x0312;
         private const int MOD_ALT = 0x0001, MOD_CONTROL = 0x0002, MOD_SHIFT = 0x0004, MOD_NOREPEAT = 0x4000;
-        private const int MIN_WIDTH = 1, MAX_WIDTH = 30, WIDTH_STEP = 2;
+        internal const int MIN_WIDTH = 1, MAX_WIDTH = 30, WIDTH_STEP = 2;
 
         [DllImport("user32.dll")]      private static extern short GetAsyncKeyState(int vKey);
         [DllImport("user32.dll")]      private static extern bool RegisterHotKey(IntPtr hWnd, int id, int fsModifiers, int vk);
