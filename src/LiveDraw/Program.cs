@@ -27,7 +27,7 @@ namespace LiveDraw
         }
 
         // 画布先起 (构造时读 shortcuts.ini 并定语言), 再起工具栏, 两个都显示
-        internal static ToolbarForm Start()
+        internal static OverlayForm Start()
         {
             Application.EnableVisualStyles();
             OverlayForm overlay = new OverlayForm();
@@ -35,7 +35,7 @@ namespace LiveDraw
             overlay.Toolbar = toolbar;
             overlay.Show();
             toolbar.Show();
-            return toolbar;
+            return overlay;
         }
     }
 }

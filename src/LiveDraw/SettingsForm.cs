@@ -18,7 +18,7 @@ namespace LiveDraw
         private readonly Timer unblock = new Timer();
         internal TabControl Tabs;
         internal Label Status;
-        private Shortcut recording;
+        private string recording;   // 正在录的快捷键 Id
 
         internal static SettingsForm Current { get { return open != null && !open.IsDisposed ? open : null; } }
 
@@ -121,7 +121,7 @@ namespace LiveDraw
             p.Controls.Add(MakeLabel("（F9 一键切换细 / 粗）", 310, 102));
             syncs.Add(delegate { width.Value = overlay.PenWidth; px.Text = overlay.PenWidth + " px"; });
 
-            p.Controls.Add(MakeHeading("画笔工具", 12, 136));
+            p.Controls.Add(MakeHeading("画笔工具", 12, 146));
             for (int i = 0; i < TOOL_NAMES.Length; i++)
             {
                 int index = i;
@@ -129,37 +129,37 @@ namespace LiveDraw
                 tool.Appearance = Appearance.Button;
                 tool.TextAlign = ContentAlignment.MiddleCenter;
                 tool.Text = Lang.T(TOOL_NAMES[i]);
-                tool.SetBounds(16 + i * 70, 158, 66, 28);
+                tool.SetBounds(16 + i * 70, 168, 66, 28);
                 tool.Click += delegate { overlay.SetToolIndex(index); Sync(); };
                 p.Controls.Add(tool);
                 syncs.Add(delegate { tool.Checked = overlay.ToolIndex == index; });
             }
 
-            p.Controls.Add(MakeHeading("线条描边", 12, 200));
+            p.Controls.Add(MakeHeading("线条描边", 12, 208));
             CheckBox outline = new CheckBox();
             outline.Text = Lang.T("启用");
-            outline.SetBounds(16, 224, 90, 26);
+            outline.SetBounds(16, 232, 90, 26);
             outline.Click += delegate { overlay.OutlineOn = outline.Checked; Sync(); };
             p.Controls.Add(outline);
-            AddSwatches(p, 110, 222, overlay.OutlineColors, delegate { return overlay.OutlineColorIndex; }, delegate(int i) { overlay.OutlineColorIndex = i; });
+            AddSwatches(p, 110, 230, overlay.OutlineColors, delegate { return overlay.OutlineColorIndex; }, delegate(int i) { overlay.OutlineColorIndex = i; });
             NumericUpDown ow = new NumericUpDown();
             ow.Minimum = 1;
             ow.Maximum = 8;
-            ow.SetBounds(230, 224, 56, 24);
+            ow.SetBounds(230, 234, 56, 24);
             ow.ValueChanged += delegate { if ((int)ow.Value != overlay.OutlineWidth) { overlay.OutlineWidth = (int)ow.Value; Sync(); } };
             p.Controls.Add(ow);
-            p.Controls.Add(MakeLabel("px", 290, 228));
+            p.Controls.Add(MakeLabel("px", 290, 238));
             syncs.Add(delegate { outline.Checked = overlay.OutlineOn; ow.Value = overlay.OutlineWidth; });
 
-            p.Controls.Add(MakeHeading("画线效果", 12, 262));
+            p.Controls.Add(MakeHeading("画线效果", 12, 272));
             Panel preview = new Panel();
-            preview.SetBounds(16, 286, 496, 90);
+            preview.SetBounds(16, 296, 496, 90);
             preview.BackColor = Color.FromArgb(22, 92, 58);   // 台呢绿
             preview.Paint += delegate(object s, PaintEventArgs e) { PaintPenPreview(e.Graphics, preview.ClientRectangle); };
             p.Controls.Add(preview);
             syncs.Add(preview.Invalidate);
 
-            p.Controls.Add(MakeNote("· 选中画法后就能直接画；连续直画用右键收笔，其它画法右键放弃这一笔。\n· Esc 清除全部画线，撤销键可在「快捷键」页自己设置。\n· 鼠标模式（F1）下不画线，鼠标交还给直播软件。", 16, 388));
+            p.Controls.Add(MakeNote("· 选中画法后就能直接画；连续直画用右键收笔，其它画法右键放弃这一笔。\n· Esc 清除全部画线，撤销键可在「快捷键」页自己设置。\n· 鼠标模式（F1）下不画线，鼠标交还给直播软件。", 16, 398));
             return p;
         }
 
@@ -223,15 +223,15 @@ namespace LiveDraw
             p.Controls.Add(MakeNote("点击右侧键位即可改键，支持 Ctrl / Alt / Shift 组合键；空框表示未设置", 12, 10));
             for (int i = 0; i < overlay.Shortcuts.Count; i++)
             {
-                Shortcut sc = overlay.Shortcuts[i];
+                string id = overlay.Shortcuts[i].Id;   // 恢复默认键位会换掉 Shortcut 对象, 每次按 Id 重新找
                 int y = 38 + i * 28;
-                p.Controls.Add(MakeLabel(sc.Name, 16, y + 4));
+                p.Controls.Add(MakeLabel(overlay.Shortcuts[i].Name, 16, y + 4));
                 Button box = new Button();
-                box.Name = "key_" + sc.Id;
+                box.Name = "key_" + id;
                 box.SetBounds(200, y, 200, 26);
-                box.Click += delegate { StartRecording(sc, box); };
+                box.Click += delegate { StartRecording(id, box); };
                 p.Controls.Add(box);
-                syncs.Add(delegate { box.Text = recording == sc ? Lang.T("请按键…") : KeyText(sc); });
+                syncs.Add(delegate { box.Text = recording == id ? Lang.T("请按键…") : KeyText(overlay.FindShortcut(id)); });
             }
 
             CheckBox exclusive = new CheckBox();
@@ -283,10 +283,10 @@ namespace LiveDraw
         }
 
         // 录键: 画布不画线、快捷键让出来, 下一个非修饰键 (带着按住的 Ctrl / Shift / Alt) 就是新键位
-        private void StartRecording(Shortcut sc, Button box)
+        private void StartRecording(string id, Button box)
         {
             unblock.Stop();
-            recording = sc;
+            recording = id;
             overlay.InputBlocked = true;
             overlay.SuspendHotkeys();
             box.Focus();
@@ -314,7 +314,7 @@ namespace LiveDraw
             if (key == Keys.ShiftKey || key == Keys.ControlKey || key == Keys.Menu || key == Keys.LWin || key == Keys.RWin || key == Keys.None)
                 return true;   // 只按了修饰键: 继续等
             if (key == Keys.Escape) { CancelRecording(); return true; }
-            overlay.BindShortcut(recording.Id, key, (keyData & Keys.Control) != 0, (keyData & Keys.Shift) != 0, (keyData & Keys.Alt) != 0);
+            overlay.BindShortcut(recording, key, (keyData & Keys.Control) != 0, (keyData & Keys.Shift) != 0, (keyData & Keys.Alt) != 0);
             EndRecording();
             return true;
         }
@@ -397,7 +397,11 @@ namespace LiveDraw
 
         internal static void OpenSite()
         {
+#if LINUX
+            try { Process.Start("xdg-open", Brand.SiteUrl); }   // Mono 在 Linux 上打不开网址, 交给桌面的 xdg-open
+#else
             try { Process.Start(Brand.SiteUrl); }
+#endif
             catch (Exception e) { Dbg.Log("open site fail " + e.Message); }
         }
 

@@ -19,9 +19,9 @@ namespace LiveDraw
             "暂时隐藏画线（内容不丢）", "缩小到托盘", "退出程序" };
 
         private readonly OverlayForm overlay;
-        private readonly ToolTip tips = new ToolTip();
+        internal readonly ToolTip Tips = new ToolTip();
         private readonly NotifyIcon tray = new NotifyIcon();
-        private readonly ContextMenuStrip trayMenu = new ContextMenuStrip();
+        internal readonly ContextMenuStrip TrayMenu = new ContextMenuStrip();
         internal readonly List<Control> Buttons = new List<Control>();
         private PaletteForm palette;
         private bool inTray;
@@ -42,7 +42,7 @@ namespace LiveDraw
                 int index = i;
                 ToolButton b = new ToolButton(this, KINDS[i]);
                 b.Bounds = new Rectangle(GRIP + PAD + i * (BTN + GAP), PAD, BTN, BTN);
-                b.Click += delegate { OnButton(index); };
+                b.MouseUp += delegate(object s, MouseEventArgs e) { if (e.Button == MouseButtons.Left && b.ClientRectangle.Contains(e.Location)) OnButton(index); };
                 Buttons.Add(b);
                 Controls.Add(b);
             }
@@ -50,12 +50,12 @@ namespace LiveDraw
             Rectangle wa = Screen.PrimaryScreen.WorkingArea;   // 屏幕下方居中
             Location = new Point(wa.Left + (wa.Width - Width) / 2, wa.Bottom - Height - 40);
 
-            trayMenu.Items.Add("", null, delegate { RestoreIfMinimized(); KeepOnTop(); });
-            trayMenu.Items.Add("", null, delegate { SettingsForm.ShowFor(overlay); });
-            trayMenu.Items.Add("", null, delegate { overlay.ClearAll(); });
-            trayMenu.Items.Add("", null, delegate { overlay.Quit(); });
+            TrayMenu.Items.Add("", null, delegate { RestoreIfMinimized(); KeepOnTop(); });
+            TrayMenu.Items.Add("", null, delegate { SettingsForm.ShowFor(overlay); });
+            TrayMenu.Items.Add("", null, delegate { overlay.ClearAll(); });
+            TrayMenu.Items.Add("", null, delegate { overlay.Quit(); });
             tray.Icon = SystemIcons.Application;
-            tray.ContextMenuStrip = trayMenu;
+            tray.ContextMenuStrip = TrayMenu;
             tray.MouseClick += delegate(object s, MouseEventArgs e) { if (e.Button == MouseButtons.Left) RestoreIfMinimized(); };
             tray.Visible = true;
             RefreshToolbar();
@@ -85,12 +85,12 @@ namespace LiveDraw
             for (int i = 0; i < Buttons.Count; i++)
             {
                 string tip = KINDS[i] == "eye" && !overlay.LayerVisible ? "重新显示画线" : TIPS[i];
-                tips.SetToolTip(Buttons[i], Lang.T(tip));
+                Tips.SetToolTip(Buttons[i], Lang.T(tip));
                 Buttons[i].Invalidate();
             }
             tray.Text = Lang.T("台球画线 V1.0（单击恢复工具栏）");
             string[] menu = { "显示画线工具栏", "设置…", "清除全部画线", "退出程序" };
-            for (int i = 0; i < menu.Length; i++) trayMenu.Items[i].Text = Lang.T(menu[i]);
+            for (int i = 0; i < menu.Length; i++) TrayMenu.Items[i].Text = Lang.T(menu[i]);
             if (palette != null) palette.Invalidate();
             Invalidate();
             KeepOnTop();

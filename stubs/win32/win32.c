@@ -141,6 +141,9 @@ static void pump_hotkeys(void) {
         XEvent ev;
         XNextEvent(dpy, &ev);
         if (ev.type != KeyPress) continue;
+        /* End the grab the press started, so the keys released next (Ctrl, Alt...) reach the focused
+         * window again: otherwise Mono never sees them go up and keeps them held. */
+        XUngrabKeyboard(dpy, CurrentTime);
         unsigned int state = ev.xkey.state & (ControlMask | ShiftMask | Mod1Mask);
         for (int i = 0; i < hotkey_count; i++) {
             Hotkey *h = &hotkeys[i];
