@@ -19,6 +19,7 @@ namespace LiveDraw
         internal TabControl Tabs;
         internal Label Status;
         private string recording;   // 正在录的快捷键 Id
+        private bool building;      // 重建控件时旧控件的值变化不算用户操作
 
         internal static SettingsForm Current { get { return open != null && !open.IsDisposed ? open : null; } }
 
@@ -51,8 +52,12 @@ namespace LiveDraw
         private void Build()
         {
             int tab = Tabs != null ? Tabs.SelectedIndex : 0;
+            building = true;
             SuspendLayout();
+            Control[] old = new Control[Controls.Count];
+            Controls.CopyTo(old, 0);
             Controls.Clear();
+            foreach (Control c in old) c.Dispose();
             syncs.Clear();
             Font = UiFont.Get(9f);
             Text = Lang.T("画线设置");
@@ -82,6 +87,7 @@ namespace LiveDraw
             done.Click += delegate { Close(); };
             Controls.Add(done);
             ResumeLayout();
+            building = false;
             Sync();
         }
 
@@ -114,7 +120,7 @@ namespace LiveDraw
             width.Maximum = OverlayForm.MAX_WIDTH;
             width.TickStyle = TickStyle.None;
             width.SetBounds(12, 98, 240, 30);
-            width.ValueChanged += delegate { if (width.Value != overlay.PenWidth) { overlay.ChangeWidth(width.Value - overlay.PenWidth); Sync(); } };
+            width.ValueChanged += delegate { if (!building && width.Value != overlay.PenWidth) { overlay.ChangeWidth(width.Value - overlay.PenWidth); Sync(); } };
             Label px = MakeLabel("", 258, 102);
             p.Controls.Add(width);
             p.Controls.Add(px);
@@ -146,7 +152,7 @@ namespace LiveDraw
             ow.Minimum = 1;
             ow.Maximum = 8;
             ow.SetBounds(230, 234, 56, 24);
-            ow.ValueChanged += delegate { if ((int)ow.Value != overlay.OutlineWidth) { overlay.OutlineWidth = (int)ow.Value; Sync(); } };
+            ow.ValueChanged += delegate { if (!building && (int)ow.Value != overlay.OutlineWidth) { overlay.OutlineWidth = (int)ow.Value; Sync(); } };
             p.Controls.Add(ow);
             p.Controls.Add(MakeLabel("px", 290, 238));
             syncs.Add(delegate { outline.Checked = overlay.OutlineOn; ow.Value = overlay.OutlineWidth; });
@@ -248,6 +254,8 @@ namespace LiveDraw
             p.Controls.Add(reset);
 
             Status = MakeNote("", 16, 424);
+            Status.AutoSize = false;   // 文字会变: 固定两行高, 自动换行
+            Status.Size = new Size(490, 40);
             p.Controls.Add(Status);
             syncs.Add(delegate { exclusive.Checked = overlay.ExclusiveHotkeys; SyncStatus(); });
             return p;

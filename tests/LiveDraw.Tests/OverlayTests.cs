@@ -1,6 +1,5 @@
 using System.Drawing;
 using System.IO;
-using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 using static LiveDraw.Tests.AppFixture;
@@ -138,20 +137,6 @@ namespace LiveDraw.Tests
             Assert.Empty(app.Ui(() => Overlay.HotkeyFailed));
             Key("F5");   // a registered key only reaches the overlay as WM_HOTKEY
             Assert.Equal(4, app.Ui(() => Overlay.ToolIndex));
-        }
-
-        [Fact]
-        public void KeysHeldByAnotherProgramFallBackToPolling()
-        {
-            string dir = StartTests.CopyApp();
-            using (System.Diagnostics.Process other = StartTests.Launch(dir, null, null))
-            {
-                string log = Path.Combine(dir, "debug.log");
-                for (int i = 0; i < 100 && !(File.Exists(log) && File.ReadAllText(log).Contains("hotkeys")); i++) Thread.Sleep(100);
-                other.Kill();
-                other.WaitForExit();
-                Assert.Contains("hotkeys registered 0/10", File.ReadAllText(log));
-            }
         }
     }
 }

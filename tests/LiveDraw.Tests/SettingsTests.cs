@@ -80,6 +80,7 @@ namespace LiveDraw.Tests
             }
             app.Ui(() => combo.SelectedIndex = 3);
             Thread.Sleep(200);
+            Assert.Equal(3, app.Ui(() => Overlay.PenWidth));   // rebuilding the window changed no setting
             Assert.Equal("ko", app.Ui(() => { Lang.Set("zh"); Overlay.LoadShortcuts(); return Lang.Code; }));   // as at a restart
         }
 
@@ -189,6 +190,28 @@ namespace LiveDraw.Tests
             Assert.Equal("当前：独占模式，已独占 8 个快捷键；连续直画 走普通监听（不抢系统按键）。", app.Ui(() => window.Status.Text));
             Key("q");
             Assert.Equal(2, app.Ui(() => Overlay.ToolIndex));
+        }
+
+        [Fact]
+        public void KeysHeldByAnotherProgramFallBackToListeningAndTheStatusSaysSo()
+        {
+            app.Ui(() => Overlay.ExclusiveHotkeys = false);
+            string dir = StartTests.CopyApp();
+            File.WriteAllText(Path.Combine(dir, "shortcuts.ini"), "lang=zh\n");
+            using (Process other = StartTests.Launch(dir, null, null))
+            {
+                string log = Path.Combine(dir, "debug.log");
+                for (int i = 0; i < 100 && !(File.Exists(log) && File.ReadAllText(log).Contains("hotkeys")); i++) Thread.Sleep(100);
+                app.Ui(() => Overlay.ExclusiveHotkeys = true);   // registers while the other program holds F1-F9
+                other.Kill();
+                other.WaitForExit();
+            }
+            Open(2);
+            Assert.Equal("当前：独占模式，已独占 0 个快捷键。\n已被其他软件占用：鼠标（不画） / 自由画 / 连续直画 / 单直画线 / 箭头线 / 圆 / 方框 / 换颜色 / 细 / 粗，请改成 Ctrl+F1 这类组合键。",
+                         app.Ui(() => window.Status.Text));
+            Assert.Equal(Color.FromArgb(210, 40, 40), app.Ui(() => window.Status.ForeColor));
+            Key("F5");   // listened for instead
+            Assert.Equal(4, app.Ui(() => Overlay.ToolIndex));
         }
 
         [Fact]
