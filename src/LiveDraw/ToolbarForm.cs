@@ -31,7 +31,6 @@ namespace LiveDraw
         internal ToolbarForm(OverlayForm overlay)
         {
             this.overlay = overlay;
-            Text = Lang.T("画线工具栏");
             FormBorderStyle = FormBorderStyle.None;
             StartPosition = FormStartPosition.Manual;
             TopMost = true;
