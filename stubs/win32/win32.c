@@ -3,7 +3,7 @@
  * pointer and keys (GetCursorPos, GetAsyncKeyState), global hotkeys
  * (RegisterHotKey / UnregisterHotKey, delivered as WM_HOTKEY through Mono's
  * _SWF_PostMessageAtom), memory DCs and DIB sections, UpdateLayeredWindow
- * (XPutImage onto the window: no compositor, so the drawing shows on black)
+ * (the frame kept as the background of a child window: no compositor, so the drawing shows on black)
  * and LCMapStringW's Simplified -> Traditional mapping through OpenCC.
  * Built by LiveDraw.csproj on non-Windows only; mapped in by LiveDraw.exe.config. */
 #include <X11/Xlib.h>
@@ -205,6 +205,13 @@ BOOL DeleteObject(void *obj) {
     return 1;
 }
 
+/* The frame is the background pixmap of a child window of the overlay's, so the X server repaints it on every
+ * expose, as Windows keeps a layered window's last frame until the next update. The child selects no input:
+ * clicks still go to the overlay. It is mapped inside the overlay, so it shows and hides with it. */
+static Window layer_parent, layer_win;
+static Pixmap layer_pix;
+static int layer_w, layer_h;
+
 BOOL UpdateLayeredWindow(uintptr_t hwnd, void *dst, POINT *pos, SIZE *size, void *src,
                          POINT *srcPos, int key, void *blend, int flags) {
     (void)dst; (void)pos; (void)key; (void)blend; (void)flags;
@@ -220,11 +227,25 @@ BOOL UpdateLayeredWindow(uintptr_t hwnd, void *dst, POINT *pos, SIZE *size, void
     XImage *img = XCreateImage(dpy, DefaultVisual(dpy, screen), DefaultDepth(dpy, screen), ZPixmap, 0,
                                (char *)d->bits, d->w, d->h, 32, d->w * 4);
     if (!img) return 0;
-    GC gc = XCreateGC(dpy, (Window)hwnd, 0, NULL);
-    XPutImage(dpy, (Window)hwnd, gc, img, sx, sy, 0, 0, w, h);
+    if (layer_parent != (Window)hwnd) {
+        layer_win = XCreateSimpleWindow(dpy, (Window)hwnd, 0, 0, w, h, 0, 0, 0);
+        XMapWindow(dpy, layer_win);
+        layer_parent = (Window)hwnd;
+        layer_w = 0;
+    }
+    if (layer_w != w || layer_h != h) {
+        XResizeWindow(dpy, layer_win, w, h);
+        if (layer_pix) XFreePixmap(dpy, layer_pix);
+        layer_pix = XCreatePixmap(dpy, layer_win, w, h, DefaultDepth(dpy, screen));
+        layer_w = w; layer_h = h;
+    }
+    GC gc = XCreateGC(dpy, layer_pix, 0, NULL);
+    XPutImage(dpy, layer_pix, gc, img, sx, sy, 0, 0, w, h);
     XFreeGC(dpy, gc);
     img->data = NULL;   /* the bits belong to the DIB */
     XDestroyImage(img);
+    XSetWindowBackgroundPixmap(dpy, layer_win, layer_pix);
+    XClearWindow(dpy, layer_win);
     XFlush(dpy);
     return 1;
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
@@ -72,6 +73,30 @@ namespace LiveDraw.Tests
             Assert.True(s.Near(100, 420, Red));
             Assert.True(s.Empty(100, 500));
             Assert.True(s.Empty(100, 580));
+        }
+
+        [Fact]
+        public void TheDrawingStaysOnTheScreenWhenTheOverlayIsClicked()
+        {
+            Key("F7"); Drag(new Point(200, 250), new Point(260, 290), new Point(320, 330));
+            Key("F1");
+            Click(600, 400); Click(600, 400);   // X clears the overlay's own window when it is clicked and repainted
+            Assert.True(OnScreen(260, 250, Red));
+        }
+
+        // any pixel within 2 px of (x, y) on the screen itself close to c
+        private static bool OnScreen(int x, int y, Color c)
+        {
+            using (Bitmap b = new Bitmap(5, 5))
+            {
+                using (Graphics g = Graphics.FromImage(b)) g.CopyFromScreen(x - 2, y - 2, 0, 0, b.Size);
+                for (int i = 0; i < 25; i++)
+                {
+                    Color p = b.GetPixel(i % 5, i / 5);
+                    if (Math.Abs(p.R - c.R) + Math.Abs(p.G - c.G) + Math.Abs(p.B - c.B) < 60) return true;
+                }
+            }
+            return false;
         }
 
         [Fact]
