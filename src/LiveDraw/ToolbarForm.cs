@@ -19,7 +19,7 @@ namespace LiveDraw
             "暂时隐藏画线（内容不丢）", "缩小到托盘", "退出程序" };
 
         private readonly OverlayForm overlay;
-        internal readonly ToolTip Tips = new ToolTip();
+        internal readonly ToolTip Tips = new ToolTip { ShowAlways = true };   // 工具栏从不是活动窗口
         private readonly NotifyIcon tray = new NotifyIcon();
         internal readonly ContextMenuStrip TrayMenu = new ContextMenuStrip();
         internal readonly List<Control> Buttons = new List<Control>();
@@ -155,11 +155,11 @@ namespace LiveDraw
         }
         protected override void OnMove(EventArgs e) { base.OnMove(e); UpdateHitBounds(); }
         protected override void OnVisibleChanged(EventArgs e) { base.OnVisibleChanged(e); UpdateHitBounds(); }
-        protected override void OnFormClosed(FormClosedEventArgs e)
-        {
+        protected override void OnFormClosing(FormClosingEventArgs e)
+        {   // Mono 的 Application.Exit 不发 FormClosed, 只发 FormClosing: 托盘图标在这里收掉
             tray.Visible = false;
             tray.Dispose();
-            base.OnFormClosed(e);
+            base.OnFormClosing(e);
         }
 
         // 拖动: 按住工具栏空白处 (左侧握把) 移动

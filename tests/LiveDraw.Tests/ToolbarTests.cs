@@ -1,4 +1,7 @@
+using System.Diagnostics;
 using System.Drawing;
+using System.Linq;
+using System.Text;
 using System.Windows.Forms;
 using Xunit;
 using static LiveDraw.Tests.AppFixture;
@@ -25,6 +28,22 @@ namespace LiveDraw.Tests
             }
             Assert.Equal("鼠标（不画线，鼠标交还给直播软件）", Tip("none"));
             Assert.Equal("退出程序", Tip("quit"));
+            Rectangle quit = app.Ui(() => Button("quit").RectangleToScreen(Button("quit").ClientRectangle));
+            X("mousemove " + (quit.Left + 10) + " " + (quit.Top + 10));   // the bar is never the active window
+            Assert.True(Showing("退出程序"));
+        }
+
+        // A window of that title is on screen (Mono names a tooltip's window after its text).
+        private static bool Showing(string title)
+        {
+            for (int i = 0; i < 30; i++)
+            {
+                Settle();
+                ProcessStartInfo psi = new ProcessStartInfo("xdotool", "search --onlyvisible --name . getwindowname %@") { UseShellExecute = false, RedirectStandardOutput = true, StandardOutputEncoding = Encoding.UTF8 };
+                using (Process p = Process.Start(psi))
+                    if (p.StandardOutput.ReadToEnd().Split('\n').Contains(title)) return true;
+            }
+            return false;
         }
 
         [Fact]
