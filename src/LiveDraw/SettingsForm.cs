@@ -254,8 +254,8 @@ namespace LiveDraw
             p.Controls.Add(reset);
 
             Status = MakeNote("", 16, 424);
-            Status.AutoSize = false;   // 文字会变: 固定两行高, 自动换行
-            Status.Size = new Size(490, 40);
+            Status.AutoSize = false;   // 文字会变: 固定三行高, 自动换行
+            Status.Size = new Size(490, 48);
             p.Controls.Add(Status);
             syncs.Add(delegate { exclusive.Checked = overlay.ExclusiveHotkeys; SyncStatus(); });
             return p;

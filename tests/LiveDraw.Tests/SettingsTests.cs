@@ -210,6 +210,7 @@ namespace LiveDraw.Tests
             Assert.Equal("当前：独占模式，已独占 0 个快捷键。\n已被其他软件占用：鼠标（不画） / 自由画 / 连续直画 / 单直画线 / 箭头线 / 圆 / 方框 / 换颜色 / 细 / 粗，请改成 Ctrl+F1 这类组合键。",
                          app.Ui(() => window.Status.Text));
             Assert.Equal(Color.FromArgb(210, 40, 40), app.Ui(() => window.Status.ForeColor));
+            Assert.True(app.Ui(() => TextRenderer.MeasureText(window.Status.Text, window.Status.Font, new Size(window.Status.Width, 0), TextFormatFlags.WordBreak).Height <= window.Status.Height));   // none of it cut off
             Key("F5");   // listened for instead
             Assert.Equal(4, app.Ui(() => Overlay.ToolIndex));
         }
