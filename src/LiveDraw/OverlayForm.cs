@@ -70,6 +70,7 @@ namespace LiveDraw
 
         private readonly System.Windows.Forms.Timer timer;
         private readonly Dictionary<int, bool> prevKeys = new Dictionary<int, bool>();
+        private readonly Dictionary<int, bool> tickEdges = new Dictionary<int, bool>();   // 本轮已取的边沿
 
         // 调色板：黄 / 白 / 红 / 青 / 绿 / 粉 / 橙
         private readonly Color[] PALETTE = new Color[]
@@ -521,18 +522,21 @@ namespace LiveDraw
 
         // ---------------- 输入轮询(托管里): 无 LL hook ----------------
         private static bool Down(int vk) { return (GetAsyncKeyState(vk) & 0x8000) != 0; }
-        private bool Pressed(int vk)   // 边沿: 本次为 down、上次未 down
+        private bool Pressed(int vk)   // 边沿: 本次为 down、上次未 down; 同一轮再问同一键得同一结果
         {
+            bool edge;
+            if (tickEdges.TryGetValue(vk, out edge)) return edge;
             bool cur = Down(vk);
             bool prev; prevKeys.TryGetValue(vk, out prev);
             prevKeys[vk] = cur;
-            return cur && !prev;
+            return tickEdges[vk] = cur && !prev;
         }
 
         private void Tick(object sender, EventArgs e)
         {   // 纯托管 UpdateLayeredWindow + async keys, 无 LL hook
             try
             {
+                tickEdges.Clear();
                 HandleShortcuts();
 
                 bool escDown = Pressed(KEY_ESC);
@@ -592,9 +596,9 @@ namespace LiveDraw
                 if (sc.Key == Keys.None) continue;
                 bool key = Pressed((int)sc.Key);
                 if (!key || InputBlocked || hotkeyActive.Contains(sc.Id)) continue;
-                if (sc.Ctrl && !ctrl) continue;
-                if (sc.Shift && !shift) continue;
-                if (sc.Alt && !alt) continue;
+                if (sc.Ctrl != ctrl) continue;
+                if (sc.Shift != shift) continue;
+                if (sc.Alt != alt) continue;
                 RunShortcut(sc.Id);
             }
         }

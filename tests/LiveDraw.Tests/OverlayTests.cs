@@ -153,6 +153,14 @@ namespace LiveDraw.Tests
             Assert.True(s.Empty(100, 200));
             Key("Escape");
             Assert.True(app.Snap().Empty(100, 100));
+
+            // listened for: undo on Ctrl+F4 shares its key with 单直画线 (F4), and each takes only its own combination
+            app.Ui(() => { Overlay.ExclusiveHotkeys = false; Overlay.BindShortcut("undo", Keys.F4, true, false, false); });
+            Drag(new Point(40, 100), new Point(100, 100), new Point(160, 100));
+            Key("F1");
+            Key("ctrl+F4");
+            Assert.Equal(0, app.Ui(() => Overlay.ToolIndex));
+            Assert.True(app.Snap().Empty(100, 100));
         }
 
         [Fact]
