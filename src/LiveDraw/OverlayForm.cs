@@ -424,7 +424,7 @@ namespace LiveDraw
                 else main = p;
             }
             if (main.Length == 0) return false;
-            key = Keys2.Parse(main);
+            key = KeyNames.Parse(main);
             return key != Keys.None;
         }
 

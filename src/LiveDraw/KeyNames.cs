@@ -3,7 +3,7 @@ using System.Windows.Forms;
 
 namespace LiveDraw
 {
-    internal static class Keys2
+    internal static class KeyNames
     {
         // 键名 → Keys (SaveShortcuts 写的是 Keys.ToString(): "F1" "A" "D1" "Oemplus" …), 不分大小写; 不认识的 → Keys.None
         internal static Keys Parse(string text)
