@@ -411,7 +411,7 @@ namespace LiveDraw
         {
             key = Keys.None; ctrl = shift = alt = false;
             if (string.IsNullOrEmpty(text)) return false;
-            string[] parts = text.Split(new char[] { '+' });
+            string[] parts = text.Split('+');
             string main = "";
             for (int i = 0; i < parts.Length; i++)
             {
@@ -494,8 +494,7 @@ namespace LiveDraw
         private static bool IsExclusiveSafe(Shortcut sc)
         {
             if (sc.Ctrl || sc.Shift || sc.Alt) return true;
-            int vk = (int)sc.Key;
-            return vk >= 0x70 && vk <= 0x87;   // 裸 F1~F24
+            return sc.Key >= Keys.F1 && sc.Key <= Keys.F24;   // 裸 F1~F24
         }
         internal void SuspendHotkeys()   // 快捷键录入期间让出按键
         {
@@ -539,8 +538,7 @@ namespace LiveDraw
                 tickEdges.Clear();
                 HandleShortcuts();
 
-                bool escDown = Pressed(KEY_ESC);
-                if (escDown && !InputBlocked) ClearAll();     // ESC 全部清空
+                if (Pressed(KEY_ESC) && !InputBlocked) ClearAll();     // ESC 全部清空
                 if (Pressed(KEY_SNAP)) SaveSnap();            // F12 = 图层实际帧 → temp\overlay_snap.bmp
 
                 Point cur;
@@ -594,8 +592,7 @@ namespace LiveDraw
             {
                 Shortcut sc = shortcuts[i];
                 if (sc.Key == Keys.None) continue;
-                bool key = Pressed((int)sc.Key);
-                if (!key || InputBlocked || hotkeyActive.Contains(sc.Id)) continue;
+                if (!Pressed((int)sc.Key) || InputBlocked || hotkeyActive.Contains(sc.Id)) continue;
                 if (sc.Ctrl != ctrl) continue;
                 if (sc.Shift != shift) continue;
                 if (sc.Alt != alt) continue;
@@ -637,8 +634,7 @@ namespace LiveDraw
                 try
                 {
                     for (int y = 0; y < h; y++)
-                        System.Runtime.InteropServices.Marshal.Copy(
-                            new IntPtr(bd.Scan0.ToInt64() + y * bd.Stride), px, y * w * 4, w * 4);
+                        Marshal.Copy(new IntPtr(bd.Scan0.ToInt64() + y * bd.Stride), px, y * w * 4, w * 4);
                 }
                 finally { drawBitmap.UnlockBits(bd); }
 
@@ -805,7 +801,7 @@ namespace LiveDraw
 
         private void CancelPending()
         {
-            if (dragStroke != null) dragStroke = null;
+            dragStroke = null;
             if (hasAnchor)
             {
                 if (chainStroke != null && chainStroke.Points.Count > 1)
@@ -870,8 +866,8 @@ namespace LiveDraw
                 for (int y = 0; y < h; y++)
                 {
                     IntPtr src = new IntPtr(data.Scan0.ToInt64() + y * data.Stride);
-                    System.Runtime.InteropServices.Marshal.Copy(src, row, 0, rowBytes);
-                    System.Runtime.InteropServices.Marshal.Copy(row, 0, new IntPtr(layerBits.ToInt64() + y * w * 4), rowBytes);
+                    Marshal.Copy(src, row, 0, rowBytes);
+                    Marshal.Copy(row, 0, new IntPtr(layerBits.ToInt64() + y * w * 4), rowBytes);
                 }
             } finally { drawBitmap.UnlockBits(data); }
 
@@ -939,9 +935,8 @@ namespace LiveDraw
                 case "free":
                     if (pts.Length == 1)
                     {   // 单击无移动 → 实心墨点
-                        int d = w;
                         using (SolidBrush b = new SolidBrush(pen.Color))
-                            g.FillEllipse(b, pts[0].X - d / 2f, pts[0].Y - d / 2f, d, d);
+                            g.FillEllipse(b, pts[0].X - w / 2f, pts[0].Y - w / 2f, w, w);
                     }
                     else g.DrawLines(pen, pts);
                     break;
@@ -951,9 +946,8 @@ namespace LiveDraw
                 case "poly":
                     if (pts.Length == 1)
                     {
-                        int d = w;
                         using (SolidBrush b = new SolidBrush(pen.Color))
-                            g.FillEllipse(b, pts[0].X - d / 2f, pts[0].Y - d / 2f, d, d);
+                            g.FillEllipse(b, pts[0].X - w / 2f, pts[0].Y - w / 2f, w, w);
                     }
                     else if (pts.Length >= 2) g.DrawLines(pen, pts);
                     break;
@@ -1028,7 +1022,7 @@ namespace LiveDraw
             {
                 if (strokes.Count > 0)
                 {
-                    if (chainStroke != null && strokes.Count > 0 && strokes[strokes.Count - 1] == chainStroke)
+                    if (chainStroke != null && strokes[strokes.Count - 1] == chainStroke)
                         chainStroke = null;
                     strokes.RemoveAt(strokes.Count - 1);
                 }
